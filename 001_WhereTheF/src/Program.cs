@@ -6,9 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using XnaGame;
-using XnaGame.Animations;
-using XnaGame.Animations.Interpolations;
-using XnaGame.DataTypes;
 using XnaGame.Renderables;
 
 class Program

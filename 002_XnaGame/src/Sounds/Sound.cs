@@ -85,11 +85,11 @@ namespace XnaGame.Sounds
         }
 
         /// <summary>
-        /// Requires Play to have run first, since _cue is only set there.
+        /// Does nothing before the first Play, since _cue is only set there.
         /// </summary>
         public void Stop()
         {
-            if (!_cue.IsStopped)
+            if (_cue != null && !_cue.IsStopped)
             {
                 _cue.Stop(AudioStopOptions.Immediate);
             }
