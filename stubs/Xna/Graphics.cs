@@ -287,7 +287,7 @@ namespace Microsoft.Xna.Framework.Graphics
         private void Record(DrawnItem item)
         {
             Rectangle d = item.Destination;
-            item.Destination = new Rectangle((int)(d.X * _transform.M11 + _transform.M41), (int)(d.Y * _transform.M22 + _transform.M42), (int)(d.Width * _transform.M11), (int)(d.Height * _transform.M22));
+            item.Destination = new Rectangle((int)Math.Round(d.X * _transform.M11 + _transform.M41), (int)Math.Round(d.Y * _transform.M22 + _transform.M42), (int)Math.Round(d.Width * _transform.M11), (int)Math.Round(d.Height * _transform.M22));
             _device.Record(item);
         }
     }

@@ -1431,7 +1431,7 @@ namespace WhereTheF
                     // This writes the drawn rectangles to the trace output in the same shape as
                     // the tables in GetPhotoPoints, so they can be pasted in.
                     Trace.Write(" else if ( num == " + EditPhotoNumber + " ) \n { ");
-                    Trace.Write("r = new Rectangle [] { new Rectangle(0,0,0,0)");
+                    Trace.Write("rects = new Rectangle [] { new Rectangle(0,0,0,0)");
                     foreach (var r in CurrentRectSprites)
                     {
                         int rx = (int)r.Position.X;
