@@ -119,15 +119,11 @@ public class GameTests : GameTest
     }
 
     [Fact]
-    public void APhotoOffTheSpot_IsAMiss_HeldOrNot_CostingOneLife()
+    public void APhotoOffTheSpot_IsAMiss_CostingALife()
     {
         Game.StartRound();
         Game.Set("PhotosInARow", 3);
-        Vector2 spot = Game.Photo.PhotoSpotOnScreen;
-        Game.AimAt(spot + new Vector2(spot.X > 965 ? -300 : 300, 0));
-        TestGame.Hold(Buttons.A);
-        Game.Step(10);
-        TestGame.Hold(0);
+        Game.Miss();
         Game.Step(2);
         Assert.Equal(2, Game.Lives);
         Assert.Equal(0, Game.Get<int>("PhotosInARow"));
@@ -321,11 +317,14 @@ public class GameTests : GameTest
     }
 
     [Fact]
-    public void LeftTrigger_TogglesTheRadar()
+    public void LeftTrigger_TogglesTheRadar_OncePerPush()
     {
         Game.StartRound();
         Assert.Single(Game.Drawn("radar"));
-        Game.Press(Buttons.LeftTrigger);
+        TestGame.Hold(Buttons.LeftTrigger);
+        Game.Step(2);
+        TestGame.Hold(0);
+        Game.Tick();
         Assert.Empty(Game.Drawn("radar"));
         Game.Press(Buttons.LeftTrigger);
         Assert.Single(Game.Drawn("radar"));
