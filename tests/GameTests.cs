@@ -75,6 +75,9 @@ public class GameTests : GameTest
         Game.Step(60);
         Assert.True(Game.Drawn("timerright")[0].Destination.Width < timer);
         Assert.True(Game.Heart.IsPlaying);
+        // A tenth of the round gone: the beat is 1 + 1.5 * 0.1 loud, the music .15 * 0.9.
+        Assert.Equal(1.15, Game.Audio.GetCategory("Beat").Volume, 0.01);
+        Assert.Equal(0.135, MediaPlayer.Volume, 0.005);
 
         Point spot = Game.Photo.CurrentChoice;
         DrawnItem preview = Game.Frame.Single(d => d.Destination == new Rectangle(821, 63, 283, 282));
@@ -527,7 +530,7 @@ public class GameTests : GameTest
     }
 
     [Fact]
-    public void OnTheTitle_TheRightStickScalesThePicture_AndBackExits()
+    public async Task OnTheTitle_TheRightStickScalesThePicture_AndBackExits()
     {
         Game.Tick();
         TestGame.Hold(0, Vector2.Zero, new Vector2(0, -1));
@@ -540,7 +543,7 @@ public class GameTests : GameTest
         Assert.Equal(1.0f, Game.ScaleFactor);
 
         TestGame.Hold(Buttons.Back);
-        Assert.True(Task.Run(() => Game.Run()).Wait(TimeSpan.FromSeconds(10)));
+        await Task.Run(() => Game.Run()).WaitAsync(TimeSpan.FromSeconds(10));
     }
 
     [Fact]

@@ -49,7 +49,6 @@ public class TestGame : WhereTheF.WhereTheF
     public int Hints { get { return Get<int>("Hints"); } }
     public int Destination { get { return Get<int>("DestinationScore"); } set { Set("DestinationScore", value); } }
     public TimeSpan PhotoRound { get { return Get<TimeSpan>("PhotoRound"); } }
-    public Sprite Cursor { get { return GameSprites["cursor"]; } }
     public Vector2 CursorCentre { get { return Cursor.Position + new Vector2(Cursor.Width / 2, Cursor.Height / 2); } }
 
     public List<DrawnItem> Frame { get { return GraphicsDevice.LastFrame; } }

@@ -72,7 +72,7 @@ namespace Microsoft.Xna.Framework.Audio
 
         public Cue GetCue(string name)
         {
-            return new Cue(name);
+            return new Cue();
         }
 
         public void PlayCue(string name)
@@ -86,15 +86,11 @@ namespace Microsoft.Xna.Framework.Audio
     /// </summary>
     public class Cue
     {
-        public string Name { get; private set; }
         public bool IsPlaying { get; private set; }
         public bool IsPaused { get; private set; }
         public bool IsStopped { get; private set; }
 
-        internal Cue(string name)
-        {
-            Name = name;
-        }
+        internal Cue() { }
 
         public void Play()
         {
