@@ -64,9 +64,10 @@ namespace Microsoft.Xna.Framework
                 Tick();
                 console.Print(GraphicsDevice.LastFrame);
                 nextFrame += FrameTime;
-                if (nextFrame > clock.Elapsed)
+                TimeSpan wait = nextFrame - clock.Elapsed;
+                if (wait > TimeSpan.Zero)
                 {
-                    Thread.Sleep(nextFrame - clock.Elapsed);
+                    Thread.Sleep(wait);
                 }
             }
         }
