@@ -331,6 +331,12 @@ public class GameTests : GameTest
         Assert.Empty(Game.Drawn("radar"));
         Game.Press(Buttons.LeftTrigger);
         Assert.Single(Game.Drawn("radar"));
+
+        // The stick directions above bit 24 push too.
+        Game.Pushed.Clear();
+        TestGame.Hold(0, new Vector2(1, -1), new Vector2(-1, -1));
+        Game.Tick();
+        Assert.Equal(new[] { Buttons.RightThumbstickDown, Buttons.RightThumbstickLeft, Buttons.LeftThumbstickDown, Buttons.LeftThumbstickRight }, Game.Pushed);
     }
 
     [Fact]
@@ -601,6 +607,9 @@ public class GameTests : GameTest
         Assert.Equal(new Vector2(900, 600), rect.Position);
         Assert.Equal(100, rect.Width);
         Assert.Equal(100, rect.Height);
+        Color[] pixel = new Color[1];
+        rect.Texture.GetData(pixel);
+        Assert.Equal(Color.White, pixel[0]);
 
         StringWriter trace = new StringWriter();
         TextWriterTraceListener listener = new TextWriterTraceListener(trace);

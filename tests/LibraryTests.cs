@@ -69,6 +69,13 @@ public class SpriteActionTests
         sprite.Tick(TimeSpan.FromSeconds(0.5));
         sprite.Tick(TimeSpan.FromSeconds(0.5));
         Assert.True(sprite.IsDead);
+
+        // Children completed on start are stopped too: the move snaps and the kill kills.
+        Sprite other = new Sprite(new Texture2D(null, 10, 10));
+        other.RunAction(new MultiAction(new SpriteAction[] { new MoveTo(new Vector2(30, 40), TimeSpan.Zero), new KillAction() }));
+        Tick(other, 2);
+        Assert.Equal(new Vector2(30, 40), other.Position);
+        Assert.True(other.IsDead);
     }
 }
 

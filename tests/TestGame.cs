@@ -17,8 +17,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The game as Program makes it; this subclass only reads its protected and private state and
-/// drives pad one.
+/// The game as Program makes it; this subclass only reads its protected and private state, notes
+/// each button push and drives pad one.
 /// </summary>
 public class TestGame : WhereTheF.WhereTheF
 {
@@ -31,6 +31,9 @@ public class TestGame : WhereTheF.WhereTheF
     public SignedInGamer Profile { get { return GamerProfile; } }
     public RenderTarget2D Target { get { return RenderTarget; } }
     public float ScaleFactor { get { return GlobalScaleFactor; } set { GlobalScaleFactor = value; } }
+
+    public List<Buttons> Pushed = new List<Buttons>();
+    public override void ButtonPushed(Buttons b) { Pushed.Add(b); base.ButtonPushed(b); }
 
     public void Add(string name, Sprite sprite) { AddSprite(name, sprite); }
     public void Remove(string name) { RemoveSprite(name); }

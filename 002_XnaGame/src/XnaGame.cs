@@ -69,7 +69,9 @@ namespace XnaGame
         /// <param name="spr"></param>
         protected void RemoveSprite(Sprite spr)
         {
-            GameSprites.Remove(spr.Name);
+            // The name is dropped only while it still holds this sprite, as AddSprite may have
+            // given it to a newer one.
+            ((ICollection<KeyValuePair<String, Sprite>>)GameSprites).Remove(new KeyValuePair<String, Sprite>(spr.Name, spr));
             RenderList.Remove(spr);
         }
         /// <summary>
@@ -521,6 +523,11 @@ namespace XnaGame
                 // On any storage failure, the device is dropped and LoadGameData is still called.
                 // Overrides must therefore cope with a null StorageDevice and StorageContainer.
                 StorageDevice = null;
+                if (StorageContainer != null)
+                {
+                    StorageContainer.Dispose();
+                    StorageContainer = null;
+                }
                 LoadGameData();
                 LoadAndSaveGameComplete();
             }
@@ -623,7 +630,9 @@ namespace XnaGame
                         // keeps the next sprite from being skipped.
                         if (RenderList[i].IsDead)
                         {
-                            GameSprites.Remove(RenderList[i].Name);
+                            // The name is dropped only while it still holds this sprite, as AddSprite
+                            // may have given it to a newer one.
+                            ((ICollection<KeyValuePair<String, Sprite>>)GameSprites).Remove(new KeyValuePair<String, Sprite>(RenderList[i].Name, RenderList[i]));
                             RenderList.RemoveAt(i);
                             --i;
                         }
@@ -747,9 +756,9 @@ namespace XnaGame
             // The depth buffer must match the render target before that target is bound, and the
             // screen buffer is restored afterwards.
             GraphicsDevice.DepthStencilBuffer = StencilBuffer;
-            GraphicsDevice.Clear(Color.Black);
             // Tell graphics device to draw to our designated render target and not the screen
             GraphicsDevice.SetRenderTarget(0, RenderTarget);
+            GraphicsDevice.Clear(Color.Black);
             spriteBatch.Begin();
             // Sprites draw in list order with the default sort, so Z is simply the list index.
             foreach (Sprite spr in RenderList)
@@ -972,9 +981,9 @@ namespace XnaGame
                 // No button events are raised until a player has been selected.
                 return;
             }
-            // Covers button flags from bit 0 to bit 24. A bit that is not a defined button never
-            // reads as down, so it raises nothing.
-            for (int i = 0; i < 25; i++)
+            // Covers button flags from bit 0 to bit 30, the last stick direction. A bit that is not
+            // a defined button never reads as down, so it raises nothing.
+            for (int i = 0; i < 31; i++)
             {
                 double pow;
                 pow = 1U << i;

@@ -182,7 +182,10 @@ namespace Microsoft.Xna.Framework.Graphics
             Height = height;
         }
 
-        public void SetData<T>(T[] data) { }
+        private Array _data;
+
+        public void SetData<T>(T[] data) { _data = (T[])data.Clone(); }
+        public void GetData<T>(T[] data) { Array.Copy(_data, data, data.Length); }
     }
 
     public class RenderTarget2D

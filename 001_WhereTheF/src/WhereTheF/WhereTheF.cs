@@ -955,7 +955,7 @@ namespace WhereTheF
                 DoHeartPop();
             }
 
-            base.GameWasPaused();
+            base.GameWasUnPaused();
         }
 
         private bool DrawingRect = false;
@@ -1347,8 +1347,9 @@ namespace WhereTheF
         public bool IsPhotoRoundActive()
         {
             // A round only takes hits, hints and heartbeat while it is unpaused, a player is
-            // chosen, the photo has arrived and no puff is running.
-            return (!GamePaused && IsPlayerSelected && PhotoArrived <= TimeSpan.Zero && PuffTimer <= TimeSpan.Zero);
+            // chosen, the photo has arrived, no puff is running and lives are left, so nothing is
+            // taken once the last life is gone.
+            return (!GamePaused && IsPlayerSelected && PhotoArrived <= TimeSpan.Zero && PuffTimer <= TimeSpan.Zero && Lives > 0);
         }
 
         /// <summary>

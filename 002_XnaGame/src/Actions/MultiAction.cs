@@ -48,10 +48,16 @@ namespace XnaGame.Actions
 
         public override void Start(Sprite spr)
         {
-            // Children start before the group itself is marked started.
+            // Children start before the group itself is marked started. A child already completed
+            // on start, such as a kill or a zero-length move, is stopped at once, as Update never
+            // reaches it.
             foreach (var ac in _actions)
             {
                 ac.Start(spr);
+                if (ac.Completed)
+                {
+                    ac.Stop(spr);
+                }
             }
             base.Start(spr);
         }

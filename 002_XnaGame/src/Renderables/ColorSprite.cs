@@ -29,10 +29,10 @@ namespace XnaGame.Renderables
         {
             _color = color;
             _device = device;
-            // The texture is built from the colour itself, and the same colour is passed again as
-            // the tint when drawing.
+            // The texture is one white pixel, so the colour, passed as the tint when drawing, is
+            // drawn as it is.
             _texture = new Texture2D(_device, 1, 1);
-            _texture.SetData(new Color[] {color});
+            _texture.SetData(new Color[] {Color.White});
         }
 
         public override void Draw(SpriteBatch sb)
