@@ -780,7 +780,7 @@ namespace XnaGame
 
             // Draw our render target to the screen
             // Grab the texture from the render target
-            Texture2D tex = (Texture2D)(RenderTarget.GetTexture());
+            Texture2D tex = RenderTarget.GetTexture();
 
             // The device's own depth buffer must be put back before drawing to the back buffer,
             // whose size differs.
@@ -985,17 +985,16 @@ namespace XnaGame
             // a defined button never reads as down, so it raises nothing.
             for (int i = 0; i < 31; i++)
             {
-                double pow;
-                pow = 1U << i;
+                Buttons button = (Buttons)(1 << i);
                 // An edge is detected by comparing with the previous frame, so a held button
                 // raises one push and one release.
-                if (!previousGamePadState.IsButtonDown((Buttons)(int)pow) && currentGamePadState.IsButtonDown((Buttons)(int)pow))
+                if (!previousGamePadState.IsButtonDown(button) && currentGamePadState.IsButtonDown(button))
                 {
-                    ButtonPushed((Buttons)(int)pow);
+                    ButtonPushed(button);
                 }
-                else if (previousGamePadState.IsButtonDown((Buttons)(int)pow) && !currentGamePadState.IsButtonDown((Buttons)(int)pow))
+                else if (previousGamePadState.IsButtonDown(button) && !currentGamePadState.IsButtonDown(button))
                 {
-                    ButtonReleased((Buttons)(int)pow);
+                    ButtonReleased(button);
                 }
 
             }

@@ -109,7 +109,7 @@ namespace WhereTheF
             _border.Width = 2;
             _border.Height = (int)(Height * Scale) + 4;
             // Alpha 200 of 255 keeps the border translucent.
-            _border.Color = new Color((byte) 0, (byte) 0 , (byte) 0, (byte) 200);
+            _border.Color = new Color(0, 0, 0, 200);
             _border.Draw(sb);
 
             _border.Position = Position + new Vector2(-2, -2);

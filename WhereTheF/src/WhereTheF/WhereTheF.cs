@@ -261,9 +261,9 @@ namespace WhereTheF
                 HighScoreLevels[i].Position = new Vector2(930, 760) - new Vector2(HighScoreLevels[i].Width / 2, i * (HighScoreNames[i].Height + 5));
                 HighScoreNumbers[i].Position = new Vector2(1520, 760) - new Vector2(HighScoreNumbers[i].Width / 2, i * (HighScoreNames[i].Height + 5));
 
-                HighScoreNames[i].Color = new Color((byte)86, (byte)101, (byte)104, (byte)255);
-                HighScoreNumbers[i].Color = new Color((byte)86, (byte)101, (byte)104, (byte)255);
-                HighScoreLevels[i].Color = new Color((byte)86, (byte)101, (byte)104, (byte)255);
+                HighScoreNames[i].Color = new Color(86, 101, 104, 255);
+                HighScoreNumbers[i].Color = new Color(86, 101, 104, 255);
+                HighScoreLevels[i].Color = new Color(86, 101, 104, 255);
 
                 HighScoreNames[i].Visible = true;
                 HighScoreNumbers[i].Visible = true;
@@ -277,9 +277,9 @@ namespace WhereTheF
 
                 if (i == LastScoreInsert)
                 {
-                    HighScoreNames[i].Color = new Color((byte)0, (byte)0, (byte)0, (byte)255);
-                    HighScoreNumbers[i].Color = new Color((byte)0, (byte)0, (byte)0, (byte)255);
-                    HighScoreLevels[i].Color = new Color((byte)0, (byte)0, (byte)0, (byte)255);
+                    HighScoreNames[i].Color = new Color(0, 0, 0, 255);
+                    HighScoreNumbers[i].Color = new Color(0, 0, 0, 255);
+                    HighScoreLevels[i].Color = new Color(0, 0, 0, 255);
                 }                
             
             }
@@ -343,7 +343,7 @@ namespace WhereTheF
             ScreenDim.Width = 1920;
             ScreenDim.Height = 1080;
             ScreenDim.Position = new Vector2(0, 0);
-            ScreenDim.Color = new Color((byte)0, (byte)0, (byte)0, (byte)100);
+            ScreenDim.Color = new Color(0, 0, 0, 100);
             ScreenDim.Visible = true;
             
             HideHighScores();
@@ -511,7 +511,7 @@ namespace WhereTheF
             float LeftY = currentGamePadState.ThumbSticks.Left.Y;
             float RightX = currentGamePadState.ThumbSticks.Right.X;
             float RightY = currentGamePadState.ThumbSticks.Right.Y;
-            float elapsedTime = (float)gametime.ElapsedGameTime.Milliseconds;
+            float elapsedTime = gametime.ElapsedGameTime.Milliseconds;
             float cursorHalfWidth = Cursor.Width / 2;
             float cursorHalfHeight = Cursor.Height / 2;
             float cursorldelta = (LeftX * elapsedTime * 1) + (RightX * elapsedTime * .3f);
@@ -644,7 +644,7 @@ namespace WhereTheF
 
             // This simplifies to PhotoRound / TimePerRound, the share of round time left. For
             // example, 2.5 of 10 seconds left gives 0.25.
-            float percentage = 1f - (float)(TimePerRound - PhotoRound.TotalSeconds) / (float)TimePerRound;
+            float percentage = 1f - (float)(TimePerRound - PhotoRound.TotalSeconds) / TimePerRound;
             // The left bar shrinks toward its right end by clipping from the left and shifting
             // right by the same amount, while the right bar clips from its right end. With 0.25
             // left, each keeps a quarter of its width.
@@ -969,7 +969,7 @@ namespace WhereTheF
             if (DrawingRect)
             {
                 ColorSprite rect = CurrentRectSprites[CurrentRectSprites.Count - 1];
-                rect.Color = new Color((byte)255, (byte)0, (byte)0, (byte)50);
+                rect.Color = new Color(255, 0, 0, 50);
                 float curx = GameSprites["cursor"].Position.X + GameSprites["cursor"].Width / 2;
                 float cury = GameSprites["cursor"].Position.Y + GameSprites["cursor"].Height / 2;
                 rect.Width = (int)(curx - rect.Position.X);
@@ -1116,7 +1116,7 @@ namespace WhereTheF
                         // not reset here.
                         if (PhotoRound <= TimeSpan.Zero)
                         {
-                            DisplayPuff(new Color((byte)255, (byte)0, (byte)0, (byte)255));
+                            DisplayPuff(new Color(255, 0, 0, 255));
                             Lives--;
                             SetHeartDisplay();
                         }
@@ -1163,7 +1163,7 @@ namespace WhereTheF
 
         public void EndPhotoRound()
         {
-            DisplayPuff(new Color((byte)255, (byte)0, (byte)0, (byte)255));
+            DisplayPuff(new Color(255, 0, 0, 255));
             DisplayNewPhoto();
             GameSprites["shutter"].Visible = true;
         }
@@ -1472,7 +1472,7 @@ namespace WhereTheF
                         DrawingRect = true;
                         float curx = GameSprites["cursor"].Position.X + GameSprites["cursor"].Width / 2;
                         float cury = GameSprites["cursor"].Position.Y + GameSprites["cursor"].Height / 2;
-                        ColorSprite spot = new ColorSprite(GraphicsDevice, new Color((byte)255, (byte)255, (byte)255, (byte)200));
+                        ColorSprite spot = new ColorSprite(GraphicsDevice, new Color(255, 255, 255, 200));
                         spot.Position = new Vector2(curx, cury);
                         AddSprite("rect" + CurrentRectSprites.Count , spot);
                         CurrentRectSprites.Add(spot);
@@ -1489,7 +1489,7 @@ namespace WhereTheF
                     // photo's screen offset.
                     CurrentPhotoPoints.Add(new Point((int)(curx / CurrentPhoto.Scale), (int)(cury / CurrentPhoto.Scale)));
                     CurrentPointSprites.Add(spot);
-                    spot.Color = new Color((byte)255, (byte)255, (byte)255, (byte)100);
+                    spot.Color = new Color(255, 255, 255, 100);
                 }
             }
             else if (ManualPause)
@@ -1536,7 +1536,7 @@ namespace WhereTheF
                         GameSoundBank.GetCue("Hintused").Play();
                         Hints--;
                         DestinationScore += 2500;
-                        DisplayPuff(new Color((byte)0, (byte)255, (byte)0, (byte)255));
+                        DisplayPuff(new Color(0, 255, 0, 255));
                         SetHeartDisplay();
                     }
                 }
@@ -1555,7 +1555,7 @@ namespace WhereTheF
 
                         if (dista <= PhotoRadius[ShutterChoice])
                         {
-                            DisplayPuff(new Color((byte)0, (byte)255, (byte)0, (byte)255));
+                            DisplayPuff(new Color(0, 255, 0, 255));
                             PhotosInARow++;
                             // Every fifth hit in a row earns a life, capped at 3 in trial mode and
                             // at 5 otherwise. The heart pop and sound only play when the new life
@@ -1603,7 +1603,7 @@ namespace WhereTheF
                             // A miss resets the streak and costs a life. SetHeartDisplay runs
                             // after this chain for every button.
                             PhotosInARow = 0;
-                            DisplayPuff(new Color((byte)255, (byte)0, (byte)0, (byte)255));
+                            DisplayPuff(new Color(255, 0, 0, 255));
                             Lives--;
                         }
                     }

@@ -103,7 +103,7 @@ namespace XnaGame.Renderables
             if (_clipRect == Rectangle.Empty)
                 sb.Draw(_texture, _position, null, _color, _rotation, _pivot, _scale, SpriteEffects.None, 0.0f);
             else
-                sb.Draw(_texture, new Rectangle((int)_position.X, (int)_position.Y, (int)((float)_clipRect.Width * _scale), (int)((float)_clipRect.Height * _scale)), _clipRect, _color, _rotation, _pivot, SpriteEffects.None, 0.0f);
+                sb.Draw(_texture, new Rectangle((int)_position.X, (int)_position.Y, (int)(_clipRect.Width * _scale), (int)(_clipRect.Height * _scale)), _clipRect, _color, _rotation, _pivot, SpriteEffects.None, 0.0f);
         }
         #endregion
     }
