@@ -492,8 +492,7 @@ namespace WhereTheF
         /// </summary>
         public void ScaleForPhoto(Sprite photo)
         {
-            float y = MaxPhotoHeight / (float)photo.Height;
-            photo.Scale = y;
+            photo.Scale = MaxPhotoHeight / (float)photo.Height;
         }
 
         public static bool InEditMode = false;
@@ -1960,7 +1959,7 @@ namespace WhereTheF
                     num = EditPhotoNumber;
                 }
 
-                name = string.Format("Photos/" + num);
+                name = "Photos/" + num;
             }
             PhotoTimer = TimeSpan.Zero;
             if (CurrentPhoto != null)
