@@ -340,8 +340,8 @@ namespace WhereTheF
         {
             PhotoRadarOn = true;
             IsPlayerSelected = false;
-            ScreenDim.Width = 1920;
-            ScreenDim.Height = 1080;
+            ScreenDim.Width = ScreenWidth;
+            ScreenDim.Height = ScreenHeight;
             ScreenDim.Position = new Vector2(0, 0);
             ScreenDim.Color = new Color(0, 0, 0, 100);
             ScreenDim.Visible = true;
@@ -476,7 +476,7 @@ namespace WhereTheF
         /// </summary>
         public void UpdateShutter()
         {
-            for (int i = 0; i < 9; i++)
+            for (int i = 0; i < ShutterCount; i++)
             {
                 GameSprites["shutter" + (1 + i)].Visible = false;
                 if (ShutterChoice==i)
@@ -526,10 +526,10 @@ namespace WhereTheF
             Cursor.Position += new Vector2(cursorldelta, -cursorrdelta);
             // The clamps apply to the cursor's centre, not its corner, so the aim point can reach
             // the screen edge. Only the top respects the title-safe area.
-            float rightcursorboundary = 1920;
+            float rightcursorboundary = ScreenWidth;
             float leftcursorboundary = 0;
             float topcursorboundary = safearea.Y;
-            float bottomcursorboundary = 1080;
+            float bottomcursorboundary = ScreenHeight;
             // In edit mode, aiming is confined to the shown photo, so CurrentPhoto must exist
             // while InEditMode is on.
             if (InEditMode)
