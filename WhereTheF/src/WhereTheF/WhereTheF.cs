@@ -513,17 +513,17 @@ namespace WhereTheF
             float elapsedTime = gametime.ElapsedGameTime.Milliseconds;
             float cursorHalfWidth = Cursor.Width / 2;
             float cursorHalfHeight = Cursor.Height / 2;
-            float cursorldelta = (LeftX * elapsedTime * 1) + (RightX * elapsedTime * .3f);
-            float cursorrdelta = (LeftY * elapsedTime * 1) + (RightY * elapsedTime * .3f);
+            float cursorxdelta = (LeftX * elapsedTime * 1) + (RightX * elapsedTime * .3f);
+            float cursorydelta = (LeftY * elapsedTime * 1) + (RightY * elapsedTime * .3f);
 
             if (InEditMode)
             {
-                cursorldelta = (LeftX * elapsedTime * .15f) + (RightX * elapsedTime * 1.25f);
-                cursorrdelta = (LeftY * elapsedTime * .15f) + (RightY * elapsedTime * 1.25f);
+                cursorxdelta = (LeftX * elapsedTime * .15f) + (RightX * elapsedTime * 1.25f);
+                cursorydelta = (LeftY * elapsedTime * .15f) + (RightY * elapsedTime * 1.25f);
             }
 
             // The Y axis is negated because stick up is positive while screen Y grows downward.
-            Cursor.Position += new Vector2(cursorldelta, -cursorrdelta);
+            Cursor.Position += new Vector2(cursorxdelta, -cursorydelta);
             // The clamps apply to the cursor's centre, not its corner, so the aim point can reach
             // the screen edge. Only the top respects the title-safe area.
             float rightcursorboundary = ScreenWidth;
@@ -986,13 +986,13 @@ namespace WhereTheF
             {
                 float curx = GameSprites["cursor"].Position.X + GameSprites["cursor"].Width / 2;
                 float cury = GameSprites["cursor"].Position.Y + GameSprites["cursor"].Height / 2;
-                float subsetper = 2 * PhotoRadius[ShutterChoice] / 97;
+                float radarscale = 2 * PhotoRadius[ShutterChoice] / 97;
 
                 if (InEditMode)
                 {
-                    subsetper = 2 * PhotoRadius[EditRadius] / 97;
+                    radarscale = 2 * PhotoRadius[EditRadius] / 97;
                 }
-                GameSprites["radar"].Scale = subsetper;
+                GameSprites["radar"].Scale = radarscale;
                 GameSprites["radar"].Position = new Vector2(curx, cury) + new Vector2(-GameSprites["radar"].Scale * GameSprites["radar"].Width / 2, -GameSprites["radar"].Scale * GameSprites["radar"].Height / 2);
                 GameSprites["radar"].Visible = true;
                 // The ring sits just under the cursor in draw order.
@@ -1969,8 +1969,8 @@ namespace WhereTheF
             }
             // num still holds the drawn number when the trial image is shown. It only selects
             // which exclusion table applies.
-            List<Point> rectangles = GetPhotoPoints(num, Textures[name]);
-            CurrentPhoto = new PhotoSprite(rectangles, DeviceManager.GraphicsDevice, Textures[name]);
+            List<Point> points = GetPhotoPoints(num, Textures[name]);
+            CurrentPhoto = new PhotoSprite(points, DeviceManager.GraphicsDevice, Textures[name]);
             CurrentPhoto.RenderPreview = false;
             AddSprite("next", CurrentPhoto);
             ScaleForPhoto(CurrentPhoto);

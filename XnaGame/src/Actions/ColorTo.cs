@@ -11,7 +11,7 @@ namespace XnaGame.Actions
     public class ColorTo : IntervalAction
     {
         private Color _dest;
-        private Color _startPosition;
+        private Color _startColor;
         public ColorTo(Color destination, TimeSpan timetoTake)
             : base(timetoTake)
         {
@@ -21,7 +21,7 @@ namespace XnaGame.Actions
         {
             // The start colour is captured when the action starts, not when it is created, so
             // earlier queued actions are taken into account.
-            _startPosition = spr.Color;
+            _startColor = spr.Color;
             base.Start(spr);
         }
         public override void Stop(Sprite spr)
@@ -37,7 +37,7 @@ namespace XnaGame.Actions
             // 1000 ms fade, amt is 0.5. A zero duration divides by zero.
             float amt = (float)(_currentTime.TotalMilliseconds / _timeToTake.TotalMilliseconds);
             // Lerp the sprite's color
-            spr.Color = Color.Lerp(_startPosition, _dest, amt);
+            spr.Color = Color.Lerp(_startColor, _dest, amt);
             base.Update(dt, spr);
         }
     }
